@@ -1,0 +1,10 @@
+using System;
+
+namespace LorreNix.Parameters
+{
+    [Serializable]
+    public class SliderParameter
+    {
+        public float value;
+    }
+}
