@@ -378,14 +378,20 @@ namespace UnityEngine
                 {
                     try
                     {
-                        if (method.Invoke(behaviour, null) is IEnumerator routine)
+                        // Called through a delegate, so that a call site's stack trace is the same
+                        // on every frame.
+                        if (method.ReturnType == typeof(IEnumerator))
                         {
-                            behaviour.StartCoroutine(routine);
+                            behaviour.StartCoroutine(method.CreateDelegate<Func<IEnumerator>>(behaviour)());
+                        }
+                        else
+                        {
+                            method.CreateDelegate<Action>(behaviour)();
                         }
                     }
-                    catch (TargetInvocationException e)
+                    catch (Exception e)
                     {
-                        Console.WriteLine(e.InnerException);
+                        Console.WriteLine(e);
                     }
                     return;
                 }

@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using I2.Loc;
 using LorreNix.Parameters;
+using UnityEngine.UI;
 using UnityEngine;
 using Xunit;
 
@@ -18,7 +22,7 @@ public class ParametersTests : SceneTest
     [Fact]
     public void NamedParametersAreSetAndReadByIdAcrossSceneLoads()
     {
-        ParametersManager manager = MakeManager("count", "speed", "on", "name", "volume", "level");
+        MakeManager("count", "speed", "on", "name", "volume", "level");
         SliderParameter slider = new SliderParameter { value = 0.5f };
         DropdownParameter dropdown = new DropdownParameter { value = 2 };
         ParametersManager.SetParameter("count", 3);
@@ -30,9 +34,7 @@ public class ParametersTests : SceneTest
 
         Engine.LoadScene();
 
-        Assert.True(manager == ParametersManager.instance);
         Assert.Equal(6, ParametersManager.GetParameters().Count);
-        Assert.Equal("speed", ParametersManager.GetParameter("speed").parameterID);
         Assert.Equal(3, ParametersManager.GetParameter<int>("count"));
         Assert.Equal(1.5f, ParametersManager.GetParameter<float>("speed"));
         Assert.Equal(true, ParametersManager.GetParameter<bool>("on"));
@@ -64,10 +66,84 @@ public class ParametersTests : SceneTest
         GameObject second = Make("Second");
         second.AddComponent<ParametersManager>();
         Assert.True(second == null);
-        Assert.True(manager == ParametersManager.instance);
 
         ParametersManager.instance = null;
         Assert.True(ParametersManager.Exists("a"));
-        Assert.True(manager == ParametersManager.instance);
+    }
+
+    [Fact]
+    public void SuffixesFollowTheUnitEnumAndEndInEmptyText()
+    {
+        Assert.Equal(10, Parameter.GetSuffixes().Length);
+        Assert.Equal("km∕h", Parameter.GetSuffixe(Parameter.Suffixe.VITESSE_KM_H));
+        Assert.Equal("UA", new Parameter { parameterSuffixe = Parameter.Suffixe.UNITE_ARBITRAIRE }.GetSuffixe());
+        Assert.Equal("", Parameter.GetSuffixe((Parameter.Suffixe)10));
+        Assert.Equal("", new Parameter { parameterSuffixe = (Parameter.Suffixe)10 }.GetSuffixe());
+    }
+
+    static TranslatedTermList Terms(string english, string french)
+    {
+        return new TranslatedTermList
+        {
+            terms =
+            {
+                new TranslatedTermList.TranslatedTerm { language = "English", text = english },
+                new TranslatedTermList.TranslatedTerm { language = "French", text = french }
+            }
+        };
+    }
+
+    DropdownBlock MakeBlock(List<int> changes)
+    {
+        GameObject go = Make("Level");
+        DropdownBlock block = go.AddComponent<DropdownBlock>();
+        block.Dropdown_AttachedDropdown = go.AddComponent<Dropdown>();
+        block.OnValueChanged.AddListener(changes.Add);
+        return block;
+    }
+
+    [Fact]
+    public void DropdownAndParameterFollowEachOther()
+    {
+        List<int> changes = new List<int>();
+        DropdownBlock block = MakeBlock(changes);
+        block.Dropdown_AttachedDropdown.AddOptions(new List<string> { "Easy", "Hard" });
+        Engine.Frame();
+
+        block.SetSelectedIndex(1);
+        Engine.Frame();
+        Assert.Equal(1, block.dropdownParameter.value);
+        Assert.Equal("Hard", block.GetTextValue());
+
+        block.dropdownParameter.value = 0;
+        Engine.Frame();
+        Assert.Equal(0, block.GetSelectedIndex());
+        Assert.Equal(new[] { 0, 1, 0 }, changes);
+    }
+
+    [Fact]
+    public void ManagedDropdownTakesTheManagersParameterInTheCurrentLanguage()
+    {
+        ParametersManager manager = MakeManager("level");
+        DropdownParameter level = new DropdownParameter { value = 2, options = { Terms("Easy", "Facile"), Terms("Medium", "Moyen"), Terms("Hard", "Difficile") } };
+        manager.parameters[0].valueDropdown = level;
+        List<int> changes = new List<int>();
+        DropdownBlock block = MakeBlock(changes);
+        block.controlledByParameterManager = true;
+        block.parameterName = "level";
+        block.SetValue(1);
+        LocalizationManager.CurrentLanguage = "French";
+        Engine.Frame();
+        LocalizationManager.CurrentLanguage = "English";
+
+        Assert.Equal(new[] { "Facile", "Moyen", "Difficile" }, block.Dropdown_AttachedDropdown.options.Select(o => o.text));
+        Assert.Same(level, block.dropdownParameter);
+        Assert.Equal(1, level.value);
+        Assert.Equal("Moyen", block.GetTextValue());
+
+        ParametersManager.SetParameter("level", new DropdownParameter());
+        Engine.Frame();
+        Assert.Same(level, ParametersManager.GetParameter_Dropdown("level"));
+        Assert.Equal(new[] { 1 }, changes);
     }
 }

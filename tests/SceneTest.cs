@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -19,6 +20,25 @@ public abstract class SceneTest : IDisposable
         go.transform.SetParent(parent);
         made.Add(go);
         return go;
+    }
+
+    /// <summary>
+    /// What the action writes to the console output, where the Unity console goes.
+    /// </summary>
+    protected static string Output(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter writer = new StringWriter();
+        Console.SetOut(writer);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return writer.ToString();
     }
 
     public void Dispose()
