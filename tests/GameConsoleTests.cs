@@ -56,6 +56,11 @@ public class GameConsoleTests : SceneTest
         Assert.Equal("3", Count(repeated));
         Assert.Equal(-30f * (console.container.childCount - 1), console.container.GetChild(console.container.childCount - 1).localPosition.y);
 
+        // A new console's rows replace the counters of the old one's.
+        UnityEngine.Object.Destroy(console.gameObject);
+        console = MakeConsole();
+        Assert.Equal("3", Count(Row(console, "[Test] repeated")));
+
         Engine.Frame("Quote");
         Assert.False(console.mainPanel.activeSelf);
     }

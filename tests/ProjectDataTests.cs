@@ -8,12 +8,12 @@ public class ProjectDataTests
     public void FoldersAreStoredPerMachine()
     {
         ProjectData data = new ProjectData();
-        Assert.Equal("", data.GetBuildFolder());
         Assert.Equal(Application.dataPath + "/../Build", data.GetBuildFolder());
         data.SetBuildFolder("/builds");
         Assert.Equal("/builds", data.GetBuildFolder());
 
-        Assert.Equal("", data.GetSetupFolder());
+        data.setupFolder.Add("other-machine", "/s");
+        Assert.Equal("/s", data.GetSetupFolder());
         data.SetSetupFolder("/setup");
         Assert.Equal("/setup", data.GetSetupFolder());
     }
@@ -24,7 +24,6 @@ public class ProjectDataTests
         ProjectData data = new ProjectData();
         data.buildFolder.Add("first-machine", "/a");
         data.buildFolder.Add("other-machine", "/b");
-        Assert.Equal("", data.GetBuildFolder());
         Assert.Equal("/b", data.GetBuildFolder());
 
         data.buildFolder.Add("first-machine", "/c");

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using LorreNix.Parameters;
 using Solvira;
 using Solvira.Utility.VR;
@@ -69,6 +70,13 @@ public class VRTests : SceneTest
         Engine.Frame();
         Assert.True(XRSettings.enabled);
         Assert.Equal(1, camera.childCount);
+
+        // A main camera with no audio listener; the once-a-run guard is reset for this case.
+        typeof(ScreenMode).GetField("s_isScreenModeEnabled", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        UnityEngine.Object.Destroy(camera.GetComponent<AudioListener>());
+        Make("No listener").AddComponent<ScreenMode>();
+        Engine.Frame();
+        Assert.Equal(1, camera.GetChild(1).GetComponent<Camera>().targetDisplay);
     }
 
     [Fact]

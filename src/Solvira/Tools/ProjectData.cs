@@ -95,7 +95,7 @@ namespace Solvira.Tools
 
         /// <summary>
         /// Per-machine build path keyed by device name. A first call on a new machine stores a
-        /// default and returns "", and only later calls return the path.
+        /// default and returns it.
         /// </summary>
         public string GetBuildFolder()
         {
@@ -118,7 +118,7 @@ namespace Solvira.Tools
                     buildFolder.Add(SystemInfo.deviceName, values[values.Count - 1]);
                 }
             }
-            return "";
+            return buildFolder[SystemInfo.deviceName];
         }
         /// <summary>
         /// Same scheme as GetBuildFolder, with the desktop as the first default.
@@ -142,7 +142,7 @@ namespace Solvira.Tools
                 }
             }
 
-            return "";
+            return setupFolder[SystemInfo.deviceName];
         }
 
         public void SetBuildFolder(string path)

@@ -102,7 +102,7 @@ namespace Solvira.Utility
                 return;
             }
             //Count duplication
-            if (duplicationCount.ContainsKey(log.validationKey))
+            if (duplicationCount.ContainsKey(log.validationKey) && duplicationCount[log.validationKey] != null)
             {
                 Text t = duplicationCount[log.validationKey];
                 // Once the counter reads "999+" it stays there, since that text would not parse as
@@ -125,7 +125,7 @@ namespace Solvira.Utility
             newLog.name = log.title;
             newLog.text = GetTextFromLog(log);
             // Caps the list at 10000 rows by removing the oldest. The dictionary still holds that
-            // row's counter Text, which is then destroyed.
+            // row's counter Text, which is then destroyed, so a later repeat starts a new row.
             if (container.childCount > 10000)
             {
                 DestroyImmediate(container.GetChild(0).gameObject);
@@ -138,7 +138,7 @@ namespace Solvira.Utility
             if (countUI != null)
             {
                 countUI.text = "";
-                duplicationCount.Add(log.validationKey, countUI);
+                duplicationCount[log.validationKey] = countUI;
             }
         }
 

@@ -91,7 +91,8 @@ namespace Solvira.Utility.VR
             DuplicateAllComponents(Camera.main.gameObject, go);
 
             // Disable the main camera's audio listener
-            Camera.main.GetComponent<AudioListener>().enabled = false;
+            AudioListener audioListener = Camera.main.GetComponent<AudioListener>();
+            if (audioListener) audioListener.enabled = false;
 
             // Setup 2nd camera
             Camera screenCamera = go.GetComponent<Camera>();
