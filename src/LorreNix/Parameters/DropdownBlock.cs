@@ -37,7 +37,7 @@ namespace LorreNix.Parameters
             {
                 dropdownParameter = ParametersManager.GetParameter(parameterName).GetDropdown();
                 Dropdown_AttachedDropdown.ClearOptions();
-                Dropdown_AttachedDropdown.AddOptions(Enumerable.ToList(dropdownParameter.GetDropdownOptions(LocalizationManager.CurrentLanguage)));
+                Dropdown_AttachedDropdown.AddOptions(dropdownParameter.GetDropdownOptions(LocalizationManager.CurrentLanguage).ToList());
             }
         }
 

@@ -114,7 +114,7 @@ namespace Solvira.Tools
                 else
                 {
                     // A new machine inherits the most recently added machine's path.
-                    List<string> values = Enumerable.ToList(buildFolder.Values);
+                    List<string> values = buildFolder.Values;
                     buildFolder.Add(SystemInfo.deviceName, values[values.Count - 1]);
                 }
             }
@@ -137,7 +137,7 @@ namespace Solvira.Tools
                 }
                 else
                 {
-                    List<string> values = Enumerable.ToList(setupFolder.Values);
+                    List<string> values = setupFolder.Values;
                     setupFolder.Add(SystemInfo.deviceName, values[values.Count - 1]);
                 }
             }

@@ -152,7 +152,7 @@ namespace Solvira.Utility
             }
 
             //color
-            if (log.color != (Singleton<GameConsole>.Instance?.template?.color ?? Color.white))
+            if (log.color != (Instance?.template?.color ?? Color.white))
                 str = "<color=#" + ColorUtility.ToHtmlStringRGB(log.color) + ">" + str + "</color>";
             //type color
             switch (log.logType)
@@ -181,8 +181,8 @@ namespace Solvira.Utility
             }
             // Puts the first "[...]" prefix, such as "[ScreenMode]", in bold for the Unity
             // console. When there is no "[" only the "]" replacement applies.
-            str = ReplaceFirst(str, ("["), ("<b>["));
-            str = ReplaceFirst(str, ("]"), ("]</b>"));
+            str = ReplaceFirst(str, "[", "<b>[");
+            str = ReplaceFirst(str, "]", "]</b>");
             return str;
         }
         private static string ReplaceFirst(string text, string search, string replace)
