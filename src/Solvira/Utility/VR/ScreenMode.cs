@@ -127,19 +127,19 @@ namespace Solvira.Utility.VR
         static T CopyComponent<T>(T component, GameObject destination) where T : Component
         {
             System.Type type = component.GetType();
-            System.Collections.Generic.List<string> ignoreKey = new() { "name", "transform", "gameObject", "rigidbody", "camera", "scene" };
+            List<string> ignoreKey = new() { "name", "transform", "gameObject", "rigidbody", "camera", "scene" };
             Component copy = destination.AddComponent(type);
             // Copies public properties by reflection. Any that throw on read or write are silently
             // skipped, so the copy may differ from the source.
-            PropertyInfo[] fields = type.GetProperties();
-            foreach (PropertyInfo field in fields)
+            PropertyInfo[] properties = type.GetProperties();
+            foreach (PropertyInfo property in properties)
             {
                 try
                 {
                     // These properties point at the owning object or scene and must not be copied
                     // across.
-                    if (ignoreKey.Contains(field.Name)) continue;
-                    field.SetValue(copy, field.GetValue(component));
+                    if (ignoreKey.Contains(property.Name)) continue;
+                    property.SetValue(copy, property.GetValue(component));
                 }
                 catch (System.Exception)
                 {
