@@ -102,9 +102,8 @@ namespace Solvira.Utility
                 return;
             }
             //Count duplication
-            if (duplicationCount.ContainsKey(log.validationKey) && duplicationCount[log.validationKey] != null)
+            if (duplicationCount.TryGetValue(log.validationKey, out Text t) && t != null)
             {
-                Text t = duplicationCount[log.validationKey];
                 // Once the counter reads "999+" it stays there, since that text would not parse as
                 // a number.
                 if (t.text == "999+") { return; }
